@@ -596,6 +596,30 @@ namespace Zensavio
 
 
         #region IAccPlugin Members
+        public void Init(AccCoreLib.AccSession session, AccCoreLib.IAccPluginInfo pluginInfo)
+        {
+            SLDbgPrint.D0("Init");
+            try
+            {
+                m_session = session;
+                m_PluginInfo = pluginInfo;
+                m_session.OnStateChange += m_session_OnStateChange;
+                m_session.OnSessionChange += m_session_OnSessionChange;
+                m_session.OnSecondarySessionStateChange += m_session_OnSecondarySessionStateChange;
+                m_session.OnSecondarySessionChange += m_session_OnSecondarySessionChange;
+                m_session.OnNewSecondarySession += m_session_OnNewSecondarySession;
+                m_session.OnUserChange += m_session_OnUserChange;
+                m_session.OnBuddyRemoved += m_session_OnBuddyRemoved;
+                SetupAudio(session, pluginInfo);
+                // The hidden message window that the agent sends its WM_COPYDATA to
+                this.Show();
+            }
+            catch (System.Exception exp)
+            {
+                SLDbgPrint.D0(exp);
+            }
+        }
+
         public void Shutdown()
         {
             m_session = null;
