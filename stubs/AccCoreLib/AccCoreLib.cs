@@ -59,7 +59,7 @@ namespace AccCoreLib
 
     public class AccBuddyList : IAccBuddyList
     {
-        public readonly List<IAccGroup> Groups = new List<IAccGroup>();
+        internal readonly List<IAccGroup> Groups = new List<IAccGroup>();
         public int GroupCount { get { return Groups.Count; } }
         public IAccGroup GetGroupByIndex(int index) { return Groups[index]; }
     }

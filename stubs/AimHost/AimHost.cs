@@ -27,7 +27,6 @@ namespace Zensavio
             }
             Plugin = new FenneLia();
             Plugin.Init(Session, new AccPluginInfo());
-            SetWindowProc(s_windowProc);
             Agent = new Agent(Plugin.Handle, agentOutput);
         }
 
@@ -61,7 +60,7 @@ namespace Zensavio
                         break;
                     case "quit":
                         Plugin.Shutdown();
-                        Application.Exit();
+                        Environment.Exit(0);
                         break;
                     default:
                         if (!Enum.TryParse("GAC_" + word, out cmd))
@@ -105,6 +104,11 @@ namespace Zensavio
 
         private static readonly WindowProc s_windowProc = DeliverMessage;
         private static readonly MethodInfo s_controlWndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        static AimHost()
+        {
+            SetWindowProc(s_windowProc);
+        }
 
         private static IntPtr DeliverMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
         {
