@@ -110,8 +110,7 @@ namespace AccCoreLib
 
         public void Ring(string caller)
         {
-            m_call = new AccAvCall(this, caller, AccSecondarySessionState.SSS_LOCALREQ);
-            OnNewSecondarySession?.Invoke(this, m_call, (int)AccSecondarySessionServiceId.SERVICEID_AV);
+            OnNewSecondarySession?.Invoke(this, Call(caller, AccSecondarySessionState.SSS_LOCALREQ), (int)AccSecondarySessionServiceId.SERVICEID_AV);
         }
 
         public void Pickup()
@@ -127,9 +126,10 @@ namespace AccCoreLib
             m_call?.EndSession();
         }
 
-        internal IAccSecondarySession Call(string destination)
+        // A new call, now the current one.
+        internal IAccSecondarySession Call(string remoteUser, AccSecondarySessionState state)
         {
-            return m_call = new AccAvCall(this, destination, AccSecondarySessionState.SSS_CONNECTING);
+            return m_call = new AccAvCall(this, remoteUser, state);
         }
 
         internal void CallStateChanged(AccAvCall call)
@@ -203,7 +203,7 @@ namespace AccCoreLib
 
         public IAccSecondarySession CreateSession(string destination, int type)
         {
-            return string.IsNullOrEmpty(destination) ? null : m_session.Call(destination);
+            return string.IsNullOrEmpty(destination) ? null : m_session.Call(destination, AccSecondarySessionState.SSS_CONNECTING);
         }
     }
 
