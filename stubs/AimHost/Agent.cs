@@ -46,7 +46,7 @@ namespace Zensavio
                 string arg2 = "";
                 string arg3 = "";
                 string arg4 = "";
-                m_proxy.GetMesasgeFromAgent(ref cds, ref status, ref arg1, ref arg2, ref arg3, ref arg4);
+                m_proxy.GetMessageFromAgent(ref cds, ref status, ref arg1, ref arg2, ref arg3, ref arg4);
                 m_output.WriteLine(("agent <- " + (FenneLia.GenericAgentSTATUS)status + " " + arg1 + " " + arg2 + " " + arg3 + " " + arg4).TrimEnd());
             }
             base.WndProc(ref m);

@@ -244,7 +244,7 @@ namespace Zensavio
                     int cmd = 0;
                     int h = 0;
 
-                    m_AgentProxy.GetMesasgeFromAgent(ref cds, ref cmd, ref h, ref arg2, ref arg3, ref arg4);
+                    m_AgentProxy.GetMessageFromAgent(ref cds, ref cmd, ref h, ref arg2, ref arg3, ref arg4);
                 
 
                     switch (cmd)

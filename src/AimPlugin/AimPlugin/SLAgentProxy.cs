@@ -44,7 +44,7 @@ namespace Zensavio
             }
         }
 
-        public void GetMesasgeFromAgent(ref COPYDATASTRUCT cds, ref int cmd, ref int h, ref string arg2, ref string arg3, ref string arg4)
+        public void GetMessageFromAgent(ref COPYDATASTRUCT cds, ref int cmd, ref int h, ref string arg2, ref string arg3, ref string arg4)
         {
             string[] args = Marshal.PtrToStringUni(cds.lpData, cds.cbData / 2 - 1).Split('\t');
             cmd = (int)cds.dwData;
