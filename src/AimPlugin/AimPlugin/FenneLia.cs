@@ -159,8 +159,8 @@ namespace Zensavio
             
             try
             {
-                m_secondaryManager = (AccCoreLib.IAccAvManager) (session).GetSecondaryManager((short)AccCoreLib.AccSecondarySessionServiceId.SERVICEID_AUDIO);
-                SLDbgPrint.D0("Got secondary manager " + (m_secondaryManager).ToString());
+                m_secondaryManager = (AccCoreLib.IAccAvManager) session.GetSecondaryManager((short)AccCoreLib.AccSecondarySessionServiceId.SERVICEID_AUDIO);
+                SLDbgPrint.D0("Got secondary manager " + m_secondaryManager.ToString());
 
 
                 object[] audioDevices = (object[]) m_secondaryManager.get_Property(AccCoreLib.AccAvManagerProp.AMP_AUDIO_INPUT_DEVICE_NAMES);
@@ -205,22 +205,22 @@ namespace Zensavio
 
         private void m_session_OnSessionChange(AccCoreLib.AccSession session, AccCoreLib.AccSessionProp prop)
         {
-            SLDbgPrint.D0("Session property " + (prop).ToString() + " has changed" );
+            SLDbgPrint.D0("Session property " + prop.ToString() + " has changed" );
 
             try
             {
                 if (prop == AccSessionProp.SESS_ONLINE_STATUS)
                 {
-                    bool online =(bool) ((IAccSession)session).get_Property(AccSessionProp.SESS_ONLINE_STATUS);
+                    bool online =(bool) session.get_Property(AccSessionProp.SESS_ONLINE_STATUS);
                     if (online == true)
                     {
                         m_AgentProxy.SendMessageToAgent((int)FenneLia.GenericAgentSTATUS.GAS_CLIENT_STATUS, (int)FenneLia.GenericAgentClientStatus.GACS_ONLINE,
-                            ((IAccSession)session).Identity, "", "");
+                            session.Identity, "", "");
                     }
                     else
                     {
                         m_AgentProxy.SendMessageToAgent((int)FenneLia.GenericAgentSTATUS.GAS_CLIENT_STATUS, (int)FenneLia.GenericAgentClientStatus.GACS_OFFLINE,
-                            ((IAccSession)session).Identity, "", "");
+                            session.Identity, "", "");
                     }
                 }
             }
@@ -275,7 +275,7 @@ namespace Zensavio
                                     SLDbgPrint.D0("Failed to initiate call");
                                     if (m_DeviceEnabled)
                                     {
-                                        m_AgentProxy.SendMessageToAgent(System.Convert.ToInt32(FenneLia.GenericAgentSTATUS.GAS_CALL_FAILED), 0, "", "", "");
+                                        m_AgentProxy.SendMessageToAgent((int)FenneLia.GenericAgentSTATUS.GAS_CALL_FAILED, 0, "", "", "");
                                     }
 
                                 }
@@ -517,7 +517,7 @@ namespace Zensavio
             try
             {
                 m_State = State;
-                m_CurrentSessionUser = ((IAccSession)session).Identity;
+                m_CurrentSessionUser = session.Identity;
                 SendAgentCurrentState();
             }
             catch (System.Exception exp)
