@@ -250,12 +250,10 @@ namespace Zensavio
                     switch (cmd)
                     {
                         case (int)GenericAgentCMD.GAC_INITIATE:
-                            string nrm;
 							try
 							{
-								nrm = m_secondaryManager.NormalizePhoneNumber(arg2);
-								SLDbgPrint.D0("Normalized number : " + nrm);
-								arg2 = nrm;
+								arg2 = m_secondaryManager.NormalizePhoneNumber(arg2);
+								SLDbgPrint.D0("Normalized number : " + arg2);
 							}
 							catch (System.Exception exp)
 							{
@@ -369,17 +367,17 @@ namespace Zensavio
 
                 if(m_DeviceEnabled)
                 {
-                    AccCoreLib.IAccBuddyList B1 = m_session.BuddyList;
-                    int g = B1.GroupCount;
+                    AccCoreLib.IAccBuddyList buddyList = m_session.BuddyList;
+                    int g = buddyList.GroupCount;
                     SLDbgPrint.D0("SendContactsToAgent() Group Count : " + g.ToString() );
                     for (int i = 0; i < g ; i++)
                     {
-                        AccCoreLib.IAccGroup G1 = B1.GetGroupByIndex(i);
-                        int c = G1.BuddyCount;
-                        SLDbgPrint.D0("SendContactsToAgent() - Group " + i.ToString() + " " + G1.Name + " has " + c + " Users.");
+                        AccCoreLib.IAccGroup group = buddyList.GetGroupByIndex(i);
+                        int c = group.BuddyCount;
+                        SLDbgPrint.D0("SendContactsToAgent() - Group " + i.ToString() + " " + group.Name + " has " + c + " Users.");
                         for (int j = 0; j < c; j++)
                         {
-                            AccCoreLib.IAccUser u = G1.GetBuddyByIndex(j);
+                            AccCoreLib.IAccUser u = group.GetBuddyByIndex(j);
                             SLDbgPrint.D0("Sending buddy " + u.Name);
                             m_AgentProxy.SendMessageToAgent((int)FenneLia.GenericAgentSTATUS.GAS_CONTACT_LIST, confirmationNumber++, u.Name, u.Name, "");
                         }
@@ -638,13 +636,13 @@ namespace Zensavio
             string installDate = now.Day.ToString() + "/"  + now.Month + "/"  + now.Year.ToString() + " " + now.Hour.ToString() + ":" + now.Minute.ToString() + 
                 ":" + now.Second.ToString();
 
-            RegistryKey key2 = Registry.LocalMachine.CreateSubKey(PluginKeyName(t));
+            RegistryKey key = Registry.LocalMachine.CreateSubKey(PluginKeyName(t));
          
-            key2.SetValue("Name", t.Name);
-            key2.SetValue("Description", "AIM Plug-in (Installed " + installDate + ")");
-            key2.SetValue("Version", System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString());
+            key.SetValue("Name", t.Name);
+            key.SetValue("Description", "AIM Plug-in (Installed " + installDate + ")");
+            key.SetValue("Version", System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString());
 
-            SLDbgPrint.D0("Register " + key2.GetValue("Name") + " " + key2.GetValue("Description") + " " + key2.GetValue("Version") );        
+            SLDbgPrint.D0("Register " + key.GetValue("Name") + " " + key.GetValue("Description") + " " + key.GetValue("Version") );        
         }
 
         // Called when the plugin is unregistered with AIM:
